@@ -27,6 +27,15 @@ namespace PriteRa
         private OutlookInspectorContext context;
         public bool isReady = false;
 
+        public InspectorWrapper(Inspector inspector)
+        {
+            Inspector = inspector;
+            context = new OutlookInspectorContext();
+            taskPane = Globals.ThisAddIn.CustomTaskPanes.Add(new TaskPaneControl(), "PriteRa", inspector);
+            taskPane.VisibleChanged += TaskPane_VisibleChanged;
+            Globals.Ribbons[inspector].ManageTaskPaneRibbon.Load += ManageTaskPaneRibbon_Load;
+        }
+
         private void ManageTaskPaneRibbon_Load(object sender, RibbonUIEventArgs e)
         {
             Globals.Ribbons[Inspector].ManageTaskPaneRibbon.group1.Visible = true;

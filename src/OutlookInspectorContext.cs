@@ -1,0 +1,9 @@
+using System.Runtime.InteropServices;
+
+namespace PriteRa
+{
+    [ComVisible(true)]
+    public class OutlookInspectorContext
+    {
+    }
+}
