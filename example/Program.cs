@@ -16,6 +16,7 @@ namespace PriteRa
             var addIn = new ThisAddIn();
             addIn.ThisAddIn_Startup(new Application());
             var inspector = addIn.Application.Inspectors.Add(item);
+            var wrapper = addIn.InspectorWrappers[inspector];
             var ribbon = Globals.Ribbons[inspector].ManageTaskPaneRibbon;
             ribbon.PerformLoad();
             Console.WriteLine("group1 visible: " + ribbon.group1.Visible);
@@ -27,12 +28,12 @@ namespace PriteRa
                     if (line == "toggle")
                     {
                         ribbon.toggleButton1.PerformClick();
-                        Console.WriteLine("pane visible: " + addIn.InspectorWrappers[inspector].CustomTaskPane.Visible + ", button checked: " + ribbon.toggleButton1.Checked);
+                        Console.WriteLine("pane visible: " + wrapper.CustomTaskPane.Visible + ", button checked: " + ribbon.toggleButton1.Checked);
                     }
                     else
                     {
                         string[] call = line.Split(new[] { ' ' }, 2);
-                        addIn.InspectorWrappers[inspector].Execute(int.Parse(call[0]), call.ElementAtOrDefault(1), new Action<object[]>(reply => Console.WriteLine("callback: " + string.Join(",", reply))));
+                        wrapper.Execute(int.Parse(call[0]), call.ElementAtOrDefault(1), new Action<object[]>(reply => Console.WriteLine("callback: " + string.Join(",", reply))));
                     }
                 }
                 catch (System.Exception e)
