@@ -139,7 +139,7 @@ namespace PriteRa
                 string rtfBodyString = "";
                 // Group 0 is the whole match, so the html and body tags are passed to the
                 // converter along with the content.
-                Match m = Regex.Match(bodyHTML, "<html><body>(.*?)<\\/body><\\/html>");
+                Match m = Regex.Match(bodyHTML, "<html><body>(.*?)<\\/body><\\/html>", RegexOptions.Singleline);
                 if (m.Success && m.Groups[0].Captures[0].Value != null && m.Groups[0].Captures[0].Value != "")
                 {
                     rtfBodyString = html2rtf.toRtf(m.Groups[0].Captures[0].Value);
@@ -176,6 +176,7 @@ namespace PriteRa
             {
                 mailitem.Body = body;
             }
+            callback(new object[] { 1 });
         }
 
         /// <summary>
@@ -309,6 +310,7 @@ namespace PriteRa
                 var mailitem = (Inspector.CurrentItem as AppointmentItem);
                 mailitem.Recipients.Add(recipient);
                 mailitem.Recipients.ResolveAll();
+                callback(new object[] { 1 });
         }
 
         private void SetRecipientsAsync(IEnumerable<string> recipients, dynamic callback)
@@ -330,6 +332,7 @@ namespace PriteRa
                     mailitem.Recipients.Add(rcpt);
                 }
             }
+            callback(new object[] { 1 });
         }
         #endregion
     }

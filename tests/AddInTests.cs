@@ -113,14 +113,14 @@ namespace PriteRa
         [Fact]
         public void SetRecipientsKeepsAddressesButOrganizer()
         {
-            Call(21, "carl@example.com,Dan,olga@example.com");
+            Assert.Equal(1, Call(21, "carl@example.com,Dan,olga@example.com"));
             Assert.Equal("carl@example.com", item.Recipients.Single().Address);
         }
 
         [Fact]
         public void AddRecipientUsesSecondField()
         {
-            Call(22, "x,carl@example.com");
+            Assert.Equal(1, Call(22, "x,carl@example.com"));
             Assert.Equal("carl@example.com", item.Recipients[2].Address);
         }
 
@@ -151,7 +151,9 @@ namespace PriteRa
             Assert.Contains("{\\b Hi}, all", Rtf);
             Call(38, "<html><body><i>Hi</i></body></html>,3");
             Assert.Contains("{\\i Hi}", Rtf);
-            Call(38, "a,b,1");
+            Call(38, "<html><body><u>Hi</u>\n</body></html>,3");
+            Assert.Contains("{\\ul Hi}", Rtf);
+            Assert.Equal(1, Call(38, "a,b,1"));
             Assert.Equal("a,b", item.Body);
             Call(38, ",2");
             Assert.Equal("", item.Body);
