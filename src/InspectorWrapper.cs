@@ -110,9 +110,9 @@ namespace PriteRa
                 case 38:
                     // The body may itself contain commas, so every field except the last is joined
                     // back together. For example, "a,b,2" gives body "a,b" and type 2.
-                    string bd = string.Join(",", args.Take(args.Length - 1));
+                    string body = string.Join(",", args.Take(args.Length - 1));
                     int type = int.Parse(args.Last());
-                    SetBodyAsync(bd, type, callback); 
+                    SetBodyAsync(body, type, callback); 
                     break;
 
                 default:
@@ -220,8 +220,8 @@ namespace PriteRa
                     data.data = mailitem.Body != null ? mailitem.Body : "";
                     break;
             }
-            string depthMapJson = JsonConvert.SerializeObject(data);
-            callback(new object[] { depthMapJson });
+            string jsonString = JsonConvert.SerializeObject(data);
+            callback(new object[] { jsonString });
         }
 
         private void GetTimeAsync(int timeType, dynamic callback)
@@ -241,13 +241,13 @@ namespace PriteRa
                     break;
             }
 
-            string depthMapJson = JsonConvert.SerializeObject(data);
-            callback(new object[] { depthMapJson });
+            string jsonString = JsonConvert.SerializeObject(data);
+            callback(new object[] { jsonString });
         }
 
         private object getAttendees(int recipientType, Recipients recipients)
         {
-            dynamic rIds = new List<ExpandoObject>();
+            dynamic attendees = new List<ExpandoObject>();
             foreach (Recipient r in recipients)
             {
                 // Type 0 selects Outlook type 1 (required) and type 1 selects Outlook type 2
@@ -258,10 +258,10 @@ namespace PriteRa
                     rcp.address = GetEmailAddressOfAttendee(r);
                     rcp.name = GetDisplayNameOfAttendee(r);
                     rcp.recipientType = 2;
-                    rIds.Add(rcp);
+                    attendees.Add(rcp);
                 } 
             }
-            return rIds;
+            return attendees;
         }
 
         private void GetRecipientsAsync(int recipientType, dynamic callback)
@@ -269,11 +269,11 @@ namespace PriteRa
             var mailitem = (Inspector.CurrentItem as AppointmentItem);
             dynamic data = new ExpandoObject();
             data.data = getAttendees(recipientType, mailitem.Recipients);
-            string depthMapJson = JsonConvert.SerializeObject(data);
+            string jsonString = JsonConvert.SerializeObject(data);
             // Exceptions thrown by the callback are swallowed here.
             try
             {
-                callback(new object[] { depthMapJson });
+                callback(new object[] { jsonString });
             }
             catch (System.Exception)
             { }
