@@ -46,7 +46,7 @@ namespace PriteRa
             Globals.Ribbons[Inspector].ManageTaskPaneRibbon.toggleButton1.Checked = taskPane.Visible;
             // Loads the pane's control when the pane is shown and unloads it when hidden, so the
             // ribbon toggle and pane stay in step.
-            if (Globals.Ribbons[Inspector].ManageTaskPaneRibbon.toggleButton1.Checked == true)
+            if (Globals.Ribbons[Inspector].ManageTaskPaneRibbon.toggleButton1.Checked)
             {
                 (taskPane.Control as TaskPaneControl).load(this);
             }
@@ -127,8 +127,6 @@ namespace PriteRa
         /// </summary>
         private void SetBodyAsync(string body, int type, dynamic callback)
         {
-            string bodyHTML = body;
-
             var mailitem = (Inspector.CurrentItem as AppointmentItem);
             if (type == 2 && !body.Equals(""))
             {
@@ -139,7 +137,7 @@ namespace PriteRa
                 string rtfBodyString = "";
                 // Group 0 is the whole match, so the html and body tags are passed to the
                 // converter along with the content.
-                Match m = Regex.Match(bodyHTML, "<html><body>(.*?)<\\/body><\\/html>", RegexOptions.Singleline);
+                Match m = Regex.Match(body, "<html><body>(.*?)<\\/body><\\/html>", RegexOptions.Singleline);
                 if (m.Success && m.Groups[0].Captures[0].Value != null && m.Groups[0].Captures[0].Value != "")
                 {
                     rtfBodyString = html2rtf.toRtf(m.Groups[0].Captures[0].Value);
@@ -169,8 +167,7 @@ namespace PriteRa
                 }
 
                 // RTFBody takes bytes, so the assembled string is encoded as UTF-8.
-                byte[] utf8Bytes = Encoding.UTF8.GetBytes(body);
-                mailitem.RTFBody = utf8Bytes;
+                mailitem.RTFBody = Encoding.UTF8.GetBytes(body);
             }
             else
             {
@@ -302,8 +299,7 @@ namespace PriteRa
         {
             const string PR_DISPLAY_NAME = "http://schemas.microsoft.com/mapi/proptag/0x3001001E";
             Microsoft.Office.Interop.Outlook.PropertyAccessor accessor = TheRecipient.PropertyAccessor;
-            dynamic diplayName = accessor.GetProperty(PR_DISPLAY_NAME);
-            return diplayName;
+            return accessor.GetProperty(PR_DISPLAY_NAME);
         }
         private void AddRecipientsAsync(string recipient, dynamic callback)
         {

@@ -11,10 +11,9 @@ namespace PriteRa
 
         public static byte[] toRtfByteArray(string html)
         {
-            string aux = toRtf(html);
             // The RTF text is encoded as UTF-8 bytes; any non-ASCII characters it holds become
             // multi-byte sequences.
-            return System.Text.Encoding.UTF8.GetBytes(aux);
+            return System.Text.Encoding.UTF8.GetBytes(toRtf(html));
         }
 
         #region "CONVERSIÓN ESTANDAR"
